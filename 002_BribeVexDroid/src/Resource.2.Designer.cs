@@ -1,0 +1,23 @@
+#pragma warning disable 1591
+
+namespace BribeVex.Droid
+{
+	// Aapt generated file for resources
+	public partial class Resource
+	{
+
+		public partial class Style
+		{
+
+			static Style()
+			{
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Style()
+			{
+			}
+		}
+	}
+}
+#pragma warning restore 1591
