@@ -3,6 +3,8 @@ using System;
 using System.IO;
 using BribeVex.UserData;
 
+[assembly: Xamarin.Forms.Dependency(typeof(BribeVex.Droid.SQLiteDB))]
+
 namespace BribeVex.Droid
 {
     class SQLiteDB : ISQLiteDB

@@ -13,6 +13,8 @@ using System.IO;
 using Android.OS;
 using Xamarin.Essentials;
 
+[assembly: Xamarin.Forms.Dependency(typeof(BribeVex.Droid.SaveFileImplementation))]
+
 namespace BribeVex.Droid
 {
     /// <summary>
@@ -23,14 +25,9 @@ namespace BribeVex.Droid
     {
         public string Save(MemoryStream stream, string fileNameToSave)
         {
-            String root = null;
             string name = fileNameToSave;
-            // If external storage is not emulated, root stays null and the folder path begins with
-            // "null/".
-            if (Environment.IsExternalStorageEmulated)
-            {
-                root = Android.OS.Environment.ExternalStorageDirectory.ToString();
-            }
+            // The folder lies under external storage whether or not that storage is emulated.
+            String root = Android.OS.Environment.ExternalStorageDirectory.ToString();
 
             Java.IO.File myDir = new Java.IO.File(root + "/" + "Evrotro");
             // Mkdir returns false and changes nothing when the folder already exists, so repeated
@@ -118,8 +115,15 @@ namespace BribeVex.Droid
                 }
             };
 
-            // Download internet image to memory
-            await webClient.DownloadDataTaskAsync(uri);
+            // Download internet image to memory. A failed download has already been reported by the
+            // handler above, so it is not thrown again.
+            try
+            {
+                await webClient.DownloadDataTaskAsync(uri);
+            }
+            catch (WebException)
+            {
+            }
         }
     }
 }

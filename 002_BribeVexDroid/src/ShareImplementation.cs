@@ -13,7 +13,10 @@ using BribeVex.Helpers;
 using Plugin.CurrentActivity;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
-using IShare = BribeVex.Helpers.Utils.IShare;
+using MimeTypes;
+using IShare = BribeVex.IShare;
+
+[assembly: Xamarin.Forms.Dependency(typeof(BribeVex.Droid.ShareImplementation))]
 
 namespace BribeVex.Droid
 {
@@ -40,6 +43,10 @@ namespace BribeVex.Droid
         /// <inheritdoc />
         public void OpenUrl(string url)
         {
+            var intent = new Intent(Intent.ActionView, Android.Net.Uri.Parse(url));
+            // Started from the application context, so it needs NewTask like the chooser in Show.
+            intent.AddFlags(ActivityFlags.NewTask);
+            context.StartActivity(intent);
         }
 
         /// <inheritdoc />
@@ -91,10 +98,11 @@ namespace BribeVex.Droid
         {
             Intent intent = new Intent(Intent.ActionSend);
 
-            // An empty or null message adds no text extra at all.
-            if (!string.IsNullOrEmpty(message))
+            // The link follows the message; with neither, no text extra is added at all.
+            var text = string.IsNullOrEmpty(url) ? message : string.IsNullOrEmpty(message) ? url : message + " " + url;
+            if (!string.IsNullOrEmpty(text))
             {
-                intent.PutExtra(Intent.ExtraText, message);
+                intent.PutExtra(Intent.ExtraText, text);
             }
 
             intent.AddFlags(ActivityFlags.ClearWhenTaskReset);

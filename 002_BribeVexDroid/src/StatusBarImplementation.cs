@@ -12,6 +12,8 @@ using Java.IO;
 using Java.Lang;
 using Environment = Android.OS.Environment;
 
+[assembly: Xamarin.Forms.Dependency(typeof(BribeVex.Droid.StatusBarImplementation))]
+
 namespace BribeVex.Droid
 {
     public class StatusBarImplementation : IStatusBar

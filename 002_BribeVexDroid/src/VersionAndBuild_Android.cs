@@ -3,6 +3,8 @@ using Android.Content;
 using Android.Content.PM;
 using BribeVex.Helpers;
 
+[assembly: Xamarin.Forms.Dependency(typeof(BribeVex.Droid.VersionAndBuild_Android))]
+
 namespace BribeVex.Droid
 {
     public class VersionAndBuild_Android : IAppVersionAndBuild

@@ -1,3 +1,15 @@
+[assembly: Xamarin.Forms.Dependency(typeof(BribeVex.Droid.AudioRecordImplementation))]
+[assembly: Xamarin.Forms.Dependency(typeof(BribeVex.Droid.AudioServiceImplementation))]
+[assembly: Xamarin.Forms.Dependency(typeof(BribeVex.Droid.DeviceImplementation))]
+[assembly: Xamarin.Forms.Dependency(typeof(BribeVex.Droid.EntryPopupLoaderImplementation))]
+[assembly: Xamarin.Forms.ExportRenderer(typeof(BribeVex.CustomEntry), typeof(BribeVex.Droid.CustomEntryRenderer))]
+[assembly: Xamarin.Forms.ExportRenderer(typeof(BribeVex.PlaceHolderEditor), typeof(BribeVex.Droid.PlaceHolderEditorRenderer))]
+[assembly: Xamarin.Forms.ExportRenderer(typeof(BribeVex.RichContentLabel), typeof(BribeVex.Droid.RichContentLabelRenderer))]
+[assembly: Xamarin.Forms.ExportRenderer(typeof(BribeVex.BaseTabbedPage), typeof(BribeVex.Droid.BaseTabbedPageRenderer))]
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Xamarin.Forms.NavigationPage), typeof(BribeVex.Droid.SafeNavigationPageRenderer))]
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Xamarin.Forms.ScrollView), typeof(BribeVex.Droid.BarlessScrollViewRenderer))]
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Xamarin.Forms.ContentPage), typeof(BribeVex.Droid.AndroidKeyboardFixPageRenderer))]
+
 namespace BribeVex.Droid
 {
     using Android.Media;

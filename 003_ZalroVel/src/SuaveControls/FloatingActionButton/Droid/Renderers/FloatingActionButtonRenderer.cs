@@ -18,7 +18,7 @@ namespace SuaveControls.FloatingActionButton.Droid.Renderers
     public class FloatingActionButtonRenderer : Xamarin.Forms.Platform.Android.AppCompat.ViewRenderer<SuaveControls.Views.FloatingActionButton, global::Google.Android.Material.FloatingActionButton.FloatingActionButton>
     {
 
-        protected FloatingActionButtonRenderer(Context context) : base(context)
+        public FloatingActionButtonRenderer(Context context) : base(context)
         {
         }
 
