@@ -98,7 +98,7 @@ namespace Xamarin.Forms.Platform.Android
                 return new MemoryStream(await client.GetByteArrayAsync(uri, cancellationToken));
         }
 
-        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException("No isolated storage on the stand-in");
+        public IIsolatedStorageFile GetUserStoreForApplication() => new AppStorage();
 
         public void OpenUriAction(Uri uri) =>
             Forms.Context.StartActivity(new Intent(Intent.ActionView, global::Android.Net.Uri.Parse(uri.ToString())).AddFlags(ActivityFlags.NewTask));
@@ -119,6 +119,25 @@ namespace Xamarin.Forms.Platform.Android
             Platform.GetRenderer(view) is IVisualElementRenderer renderer
                 ? new SizeRequest(new Size(renderer.View.Width, renderer.View.Height))
                 : new SizeRequest();
+
+        /// <summary>The app's private folder on the phone.</summary>
+        private class AppStorage : IIsolatedStorageFile
+        {
+            private static string Full(string path) => Path.Combine(Phone.Current.StorageRoot, "data", Phone.Current.PackageName, "files", path);
+
+            public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(Full(path)));
+
+            public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Full(path)));
+
+            public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Full(path)));
+
+            public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(Full(path))));
+
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => OpenFileAsync(path, mode, access, FileShare.Read);
+
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) =>
+                Task.FromResult<Stream>(new FileStream(Full(path), mode, access, share));
+        }
 
         private class PhoneTicker : Ticker
         {

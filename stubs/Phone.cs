@@ -123,7 +123,7 @@ namespace StandIn
             if (Directory.Exists(assets))
                 foreach (var file in Directory.GetFiles(assets))
                     File.Copy(file, Path.Combine(AssetsFolder, Path.GetFileName(file)));
-            Android.App.Application.Context = new Android.App.Application();
+            Android.App.Application.Context ??= new Android.App.Application();
         }
 
         /// <summary>Starts the app's MainLauncher activity with extras given as key=value, and waits until it is idle.</summary>
