@@ -158,13 +158,14 @@ namespace Xamarin.Forms.Platform.Android
         }
     }
 
-    public class EntryRenderer : ViewRenderer<Entry, EditText>
+    /// <summary>An edit text that shows the entry's or editor's text.</summary>
+    public abstract class InputViewRenderer<TElement> : ViewRenderer<TElement, EditText> where TElement : InputView
     {
-        public EntryRenderer(Context context) : base(context)
+        protected InputViewRenderer(Context context) : base(context)
         {
         }
 
-        protected override void OnElementChanged(ElementChangedEventArgs<Entry> e)
+        protected override void OnElementChanged(ElementChangedEventArgs<TElement> e)
         {
             base.OnElementChanged(e);
             if (e.NewElement == null)
@@ -175,20 +176,17 @@ namespace Xamarin.Forms.Platform.Android
         }
     }
 
-    public class EditorRenderer : ViewRenderer<Editor, EditText>
+    public class EntryRenderer : InputViewRenderer<Entry>
+    {
+        public EntryRenderer(Context context) : base(context)
+        {
+        }
+    }
+
+    public class EditorRenderer : InputViewRenderer<Editor>
     {
         public EditorRenderer(Context context) : base(context)
         {
-        }
-
-        protected override void OnElementChanged(ElementChangedEventArgs<Editor> e)
-        {
-            base.OnElementChanged(e);
-            if (e.NewElement == null)
-                return;
-            if (Control == null)
-                SetNativeControl(new EditText(Context));
-            Control.Text = e.NewElement.Text;
         }
     }
 

@@ -54,7 +54,9 @@ namespace BribeVex.Tests
         {
             Launch();
             var editor = new PlaceHolderEditor();
-            Phone.Run(() => Application.Current.MainPage.Navigation.PushAsync(new ContentPage { Content = editor }));
+            var page = new ContentPage { Content = editor };
+            Phone.Run(() => Application.Current.MainPage.Navigation.PushAsync(page));
+            Assert.IsType<AndroidKeyboardFixPageRenderer>(Platform.GetRenderer(page));
             var field = ChildOf<EditText>(Platform.GetRenderer(editor));
             Assert.True(field.TextIsSelectable);
 
