@@ -11,19 +11,7 @@ namespace Android.OS
     {
         internal readonly Dictionary<string, object> Values = new Dictionary<string, object>();
 
-        public Bundle() { }
-
-        public Bundle(Bundle other)
-        {
-            foreach (var pair in other.Values)
-                Values[pair.Key] = pair.Value;
-        }
-
         public ICollection<string> KeySet() => Values.Keys;
-
-        public void PutString(string key, string value) => Values[key] = value;
-
-        public string GetString(string key) => Values.TryGetValue(key, out var value) ? value as string : null;
 
         public object Get(string key) => Values.TryGetValue(key, out var value) ? value : null;
     }
@@ -34,10 +22,6 @@ namespace Android.OS
 
     public enum BuildVersionCodes
     {
-        Lollipop = 21,
-        M = 23,
-        R = 30,
-        Tiramisu = 33,
     }
 
     public static class Build
@@ -192,8 +176,6 @@ namespace Android.Net
         public static Uri Parse(string text) => new Uri(text);
 
         public static Uri FromFile(Java.IO.File file) => new Uri("file://" + file.AbsolutePath);
-
-        public string Scheme => _text.Contains(':') ? _text.Substring(0, _text.IndexOf(':')) : null;
 
         public override string ToString() => _text;
     }

@@ -89,8 +89,6 @@ namespace Google.Android.Material.Tabs
 
         public int TabMode { get; set; } = ModeFixed;
 
-        public int TabCount => _tabs.Count;
-
         public Tab NewTab() => new Tab();
 
         public void AddTab(Tab tab) => _tabs.Add(tab);

@@ -41,8 +41,6 @@ namespace Xamarin.Forms
         [Obsolete("Use the renderer's own Context")]
         public static Context Context { get; private set; }
 
-        public static bool IsInitialized { get; private set; }
-
         /// <summary>Sets up Forms for the activity: platform services, renderers, dependencies and drawables.</summary>
         public static void Init(Context activity, Bundle bundle)
         {
@@ -50,7 +48,6 @@ namespace Xamarin.Forms
             Device.PlatformServices = new AndroidPlatformServices();
             Registrar.RegisterAll(new[] { typeof(ExportRendererAttribute) });
             ResourceManager.DrawableClass = activity.GetType().Assembly.GetTypes().FirstOrDefault(t => t.Name == "Drawable");
-            IsInitialized = true;
         }
     }
 }
