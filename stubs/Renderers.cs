@@ -94,9 +94,12 @@ namespace Xamarin.Forms.Platform.Android
         {
         }
 
-        /// <summary>Shows each visual child of the element through its own renderer.</summary>
-        protected void AddChildRenderers()
+        /// <summary>Shows each visual child of the element, if any, through its own renderer, in place of the views shown before.</summary>
+        protected void ShowChildRenderers()
         {
+            RemoveAllViews();
+            if (Element == null)
+                return;
             foreach (var child in ((IElementController)Element).LogicalChildren.OfType<VisualElement>())
                 AddView(Platform.CreateRendererWithContext(child, Context).View);
         }
@@ -120,9 +123,7 @@ namespace Xamarin.Forms.Platform.Android
         protected override void OnElementChanged(ElementChangedEventArgs<VisualElement> e)
         {
             base.OnElementChanged(e);
-            RemoveAllViews();
-            if (e.NewElement != null)
-                AddChildRenderers();
+            ShowChildRenderers();
         }
     }
 
@@ -152,9 +153,7 @@ namespace Xamarin.Forms.Platform.Android
         protected override void OnElementChanged(ElementChangedEventArgs<Page> e)
         {
             base.OnElementChanged(e);
-            RemoveAllViews();
-            if (e.NewElement != null)
-                AddChildRenderers();
+            ShowChildRenderers();
         }
     }
 
