@@ -244,6 +244,7 @@ namespace Android.Content.Res
         {
             FileDescriptor = new Java.IO.FileDescriptor(path);
             Length = new FileInfo(path).Length;
+            Phone.Current.AssetFilesOpen++;
         }
 
         public Java.IO.FileDescriptor FileDescriptor { get; }
@@ -251,5 +252,7 @@ namespace Android.Content.Res
         public long StartOffset => 0;
 
         public long Length { get; }
+
+        public void Close() => Phone.Current.AssetFilesOpen--;
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for Android.Media of Xamarin.Android: a recorder that keeps Android's call order and writes its output
-// file, and a player that plays through the stand-in phone.
+// file, and a player that plays through the stand-in phone until its media ends.
 using System;
 using System.IO;
 using System.Threading.Tasks;
@@ -83,14 +83,21 @@ namespace Android.Media
         }
     }
 
-    /// <summary>Plays a file through the phone: Prepare raises Prepared, Start plays.</summary>
+    /// <summary>Plays a file through the phone: Prepare raises Prepared, Start plays, and the end of the media raises
+    /// Completion. The phone holds the player until it is released.</summary>
     public class MediaPlayer : Java.Lang.Object
     {
         private string _path;
+        private bool _released;
+
+        public MediaPlayer()
+        {
+            Phone.Current.MediaPlayersHeld++;
+        }
 
         public event EventHandler Prepared;
 
-        public bool IsPlaying { get; private set; }
+        public event EventHandler Completion;
 
         public Task SetDataSourceAsync(Java.IO.FileDescriptor fd, long offset, long length)
         {
@@ -107,8 +114,23 @@ namespace Android.Media
 
         public void Start()
         {
-            IsPlaying = true;
             Phone.Current.Playing = _path;
+            Phone.Current.PlayersPlaying.Add(this);
+        }
+
+        public void Release()
+        {
+            if (_released)
+                return;
+            _released = true;
+            Phone.Current.MediaPlayersHeld--;
+        }
+
+        internal void Complete()
+        {
+            Phone.Current.PlayersPlaying.Remove(this);
+            Phone.Current.Playing = null;
+            Completion?.Invoke(this, EventArgs.Empty);
         }
     }
 }

@@ -20,6 +20,12 @@ namespace Android.OS
     {
     }
 
+    /// <summary>From API 24, a file:// URI in an intent that leaves the app.</summary>
+    public class FileUriExposedException : Java.Lang.RuntimeException
+    {
+        public FileUriExposedException(string message) : base(message) { }
+    }
+
     public enum BuildVersionCodes
     {
     }
@@ -174,8 +180,6 @@ namespace Android.Net
         }
 
         public static Uri Parse(string text) => new Uri(text);
-
-        public static Uri FromFile(Java.IO.File file) => new Uri("file://" + file.AbsolutePath);
 
         public override string ToString() => _text;
     }

@@ -17,6 +17,17 @@ namespace Android.Views
         Gone = 8,
     }
 
+    public enum StatusBarVisibility
+    {
+        Visible = 0,
+    }
+
+    [Flags]
+    public enum SystemUiFlags
+    {
+        LightStatusBar = 0x2000,
+    }
+
     public class View : Java.Lang.Object
     {
         private int _left, _top, _right, _bottom;
@@ -49,6 +60,9 @@ namespace Android.Views
         public bool HorizontalScrollBarEnabled { get; set; } = true;
 
         public bool VerticalScrollBarEnabled { get; set; } = true;
+
+        /// <summary>With SystemUiFlags.LightStatusBar the status bar's text and icons are dark, else white.</summary>
+        public StatusBarVisibility SystemUiVisibility { get; set; }
 
         public bool IsAttachedToWindow { get; private set; }
 
@@ -236,15 +250,11 @@ namespace Android.Views
 
         public WindowManagerLayoutParams Attributes { get; } = new WindowManagerLayoutParams();
 
-        public Android.Graphics.Color StatusBarColor { get; private set; }
-
         public Android.Graphics.Color NavigationBarColor { get; private set; }
 
         public void AddFlags(WindowManagerFlags flags) => Attributes.Flags |= flags;
 
         public void ClearFlags(WindowManagerFlags flags) => Attributes.Flags &= ~flags;
-
-        public void SetStatusBarColor(Android.Graphics.Color color) => StatusBarColor = color;
 
         public void SetNavigationBarColor(Android.Graphics.Color color) => NavigationBarColor = color;
     }

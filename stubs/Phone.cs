@@ -97,12 +97,20 @@ namespace StandIn
         /// <summary>The file that the media player plays.</summary>
         public string Playing { get; internal set; }
 
+        /// <summary>Media players made and not yet released.</summary>
+        public int MediaPlayersHeld { get; internal set; }
+
+        /// <summary>Asset files opened and not yet closed.</summary>
+        public int AssetFilesOpen { get; internal set; }
+
         /// <summary>The file that the microphone records into.</summary>
         public string RecordingFile { get; internal set; }
 
         public Activity TopActivity => Activities.LastOrDefault(a => !a.IsFinishing);
 
         private Assembly App { get; set; }
+
+        internal List<Android.Media.MediaPlayer> PlayersPlaying { get; } = new List<Android.Media.MediaPlayer>();
 
         internal InputMethodManager InputMethodManager { get; } = new InputMethodManager();
 
@@ -154,6 +162,13 @@ namespace StandIn
             });
             Idle();
         }
+
+        /// <summary>The media that plays comes to its end.</summary>
+        public void EndPlayback() => Run(() =>
+        {
+            foreach (var player in PlayersPlaying.ToArray())
+                player.Complete();
+        });
 
         public void Post(Action action)
         {
@@ -213,7 +228,22 @@ namespace StandIn
             if (intent.Component != null && typeof(Activity).IsAssignableFrom(intent.Component))
                 Post(() => LaunchActivity(intent));
             else
+            {
+                if (ApiLevel >= 24)
+                    RefuseFileUris(intent);
                 Intents.Add((intent, from));
+            }
+        }
+
+        /// <summary>As Android does from API 24: a file:// URI in the data or stream of an intent, or of the intent that
+        /// a chooser holds, may not leave the app.</summary>
+        private static void RefuseFileUris(Intent intent)
+        {
+            foreach (var uri in new[] { intent.Data, intent.GetParcelableExtra(Intent.ExtraStream) })
+                if (uri?.ToString().StartsWith("file://") == true)
+                    throw new FileUriExposedException(uri + " exposed beyond app through Intent");
+            if (intent.GetParcelableExtra(Intent.ExtraIntent) is Intent target)
+                RefuseFileUris(target);
         }
 
         internal void Focus(View view)

@@ -43,10 +43,17 @@ namespace BribeVex.Droid
                 file.Delete();
             }
             FileOutputStream fileOutput = new FileOutputStream(file);
-            fileOutput.Write(stream.ToArray());
-            var t = file.Path;
-            fileOutput.Flush();
-            fileOutput.Close();
+            try
+            {
+                fileOutput.Write(stream.ToArray());
+                var t = file.Path;
+                fileOutput.Flush();
+            }
+            finally
+            {
+                // Closed even when the write fails, so the file is never left open.
+                fileOutput.Close();
+            }
             // The absolute path is returned so the caller can open or share the saved file.
             return finalPath;
         }
@@ -57,7 +64,7 @@ namespace BribeVex.Droid
             // anything.
             if (!(image is UriImageSource)) return;
             var uriSource = image as UriImageSource;
-            var webClient = new WebClient();
+            using var webClient = new WebClient();
             var uri = uriSource.Uri;
             string localPath = "";
             // The handler runs only after the download finishes. An empty or null result saves

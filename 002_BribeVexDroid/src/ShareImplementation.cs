@@ -52,11 +52,13 @@ namespace BribeVex.Droid
         /// <inheritdoc />
         public Task Show(string title, string message, string filePath, string fileName)
         {
-            var uri = Android.Net.Uri.Parse("file://" + filePath);
+            // A content URI from the app's FileProvider, since a file URI may not leave the app.
+            var uri = FileProvider.GetUriForFile(context, context.PackageName + ".fileprovider", new Java.IO.File(filePath));
             var mimeType = MimeTypeMap.GetMimeType(System.IO.Path.GetExtension(fileName));
 
             var sharingIntent = new Intent(Intent.ActionSend);
             sharingIntent.PutExtra(Intent.ExtraStream, uri);
+            sharingIntent.AddFlags(ActivityFlags.GrantReadUriPermission);
             sharingIntent.PutExtra(Intent.ExtraText, string.Empty);
             // A null message or title becomes an empty string, so the extras are never null.
             sharingIntent.PutExtra(Intent.ExtraSubject, message ?? string.Empty);
@@ -184,7 +186,8 @@ namespace BribeVex.Droid
                         bitmap.Compress(Bitmap.CompressFormat.Png, 100, stream);
                     }
 
-                    shareIntent.PutExtra(Intent.ExtraStream, Android.Net.Uri.FromFile(sdCardPath));
+                    shareIntent.AddFlags(ActivityFlags.GrantReadUriPermission);
+                    shareIntent.PutExtra(Intent.ExtraStream, FileProvider.GetUriForFile(context, context.PackageName + ".fileprovider", sdCardPath));
                 }
                 catch (Exception ex)
                 {

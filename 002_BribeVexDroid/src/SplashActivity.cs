@@ -14,10 +14,11 @@ namespace BribeVex.Droid
     {
         static readonly string TAG = "X:" + typeof(SplashActivity).Name;
 
-        public override void OnCreate(Bundle savedInstanceState, PersistableBundle persistentState)
+        protected override void OnCreate(Bundle savedInstanceState)
         {
-            base.OnCreate(savedInstanceState, persistentState);
-            this.ActionBar.Hide();
+            base.OnCreate(savedInstanceState);
+            // The splash theme has no action bar, so there may be none to hide.
+            this.ActionBar?.Hide();
             Log.Debug(TAG, "SplashActivity.OnCreate");
         }
 

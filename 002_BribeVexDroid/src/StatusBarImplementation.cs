@@ -41,17 +41,18 @@ namespace BribeVex.Droid
         public void ChangeStatusBarTextColor(bool toWhite)
         {
             var window = Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity.Window;
-            // A translucent status bar ignores the set colour, so it is cleared and the window
-            // made to draw the bar background first.
+            // A translucent status bar ignores the light-bar flag, so it is cleared and the window
+            // made to draw the bar background first. The flag gives dark text; without it the text
+            // is white.
             window.ClearFlags(WindowManagerFlags.TranslucentStatus);
             window.AddFlags(WindowManagerFlags.DrawsSystemBarBackgrounds);
             if (toWhite)
             {
-                window.SetStatusBarColor(Android.Graphics.Color.White);
+                window.DecorView.SystemUiVisibility &= ~(StatusBarVisibility)SystemUiFlags.LightStatusBar;
             }
             else
             {
-                window.SetStatusBarColor(Android.Graphics.Color.Black);
+                window.DecorView.SystemUiVisibility |= (StatusBarVisibility)SystemUiFlags.LightStatusBar;
             }
         }
 

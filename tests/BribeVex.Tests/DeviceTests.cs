@@ -31,16 +31,18 @@ namespace BribeVex.Tests
             Assert.False(Window.Attributes.Flags.HasFlag(WindowManagerFlags.Fullscreen));
         }
 
-        [Theory]
-        [InlineData(true)]
-        [InlineData(false)]
-        public void StatusBarTextColourPaintsAnOpaqueBar(bool toWhite)
+        [Fact]
+        public void StatusBarTextTurnsDarkAndWhiteOnAnOpaqueBar()
         {
+            var light = (StatusBarVisibility)SystemUiFlags.LightStatusBar;
             Window.AddFlags(WindowManagerFlags.TranslucentStatus);
-            Phone.Run(() => Get<IStatusBar>().ChangeStatusBarTextColor(toWhite));
-
-            Assert.Equal((toWhite ? Android.Graphics.Color.White : Android.Graphics.Color.Black).ToArgb(), Window.StatusBarColor.ToArgb());
+            Phone.Run(() => Get<IStatusBar>().ChangeStatusBarTextColor(false));
+            Assert.Equal(light, Window.DecorView.SystemUiVisibility & light);
             Assert.Equal(WindowManagerFlags.DrawsSystemBarBackgrounds, Window.Attributes.Flags);
+
+            Phone.Run(() => Get<IStatusBar>().ChangeStatusBarTextColor(true));
+
+            Assert.Equal(StatusBarVisibility.Visible, Window.DecorView.SystemUiVisibility & light);
         }
 
         [Theory]
@@ -85,16 +87,20 @@ namespace BribeVex.Tests
             var recorder = DependencyService.Get<IAudioRecord>(DependencyFetchTarget.NewInstance);
             recorder.Init();
             Assert.Null(recorder.StopRecording());
+            Assert.Null(recorder.StartRecording("memo.m4a"));
         }
 
         [Fact]
-        public void AnAssetIsPreparedAndPlayed()
+        public void AnAssetIsPreparedAndPlayedAndReleasedAtItsEnd()
         {
             File.WriteAllBytes(Path.Combine(Phone.AssetsFolder, "ding.mp3"), new byte[] { 1, 2 });
 
             Phone.Run(() => Get<IAudioService>().PlayAudioFile("ding.mp3"));
 
             Assert.Equal(Path.Combine(Phone.AssetsFolder, "ding.mp3"), Phone.Playing);
+            Assert.Equal(0, Phone.AssetFilesOpen);
+            Phone.EndPlayback();
+            Assert.Equal(0, Phone.MediaPlayersHeld);
         }
 
         [Fact]

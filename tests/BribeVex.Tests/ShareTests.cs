@@ -66,27 +66,30 @@ namespace BribeVex.Tests
         }
 
         [Fact]
-        public void ShareSetsTheSubjectAndSharesTheImageAsAFileUri()
+        public void ShareSetsTheSubjectAndSharesTheImageAsAContentUri()
         {
             Phone.Run(() => ((ShareImplementation)_share).Share("Share", "Course", "Look", ImageSource.FromFile(_image)));
 
             var (send, _) = Chooser("Share");
             Assert.Equal("Course", send.GetStringExtra(Intent.ExtraSubject));
             Assert.Equal("Look", send.GetStringExtra(Intent.ExtraText));
-            var logo = Path.Combine(Phone.StorageRoot, "Download", "logo.png");
-            Assert.Equal("file://" + logo, send.GetParcelableExtra(Intent.ExtraStream).ToString());
-            Assert.Equal(File.ReadAllBytes(_image), File.ReadAllBytes(logo));
+            Assert.Equal("content://com.bribevex.droid.fileprovider/external_files/Download/logo.png", send.GetParcelableExtra(Intent.ExtraStream).ToString());
+            Assert.True(send.Flags.HasFlag(ActivityFlags.GrantReadUriPermission));
+            Assert.Equal(File.ReadAllBytes(_image), File.ReadAllBytes(Path.Combine(Phone.StorageRoot, "Download", "logo.png")));
         }
 
         [Fact]
-        public void AFileIsSharedFromTheApplicationContextWithItsMimeType()
+        public void ASavedFileIsSharedFromTheApplicationContextWithItsMimeType()
         {
-            Phone.Run(() => _share.Show("Send", "Report", "/sdcard/Evrotro/report.pdf", "report.pdf"));
+            var path = Get<BribeVex.UserData.ISaveFile>().Save(new MemoryStream(new byte[] { 1 }), "report.pdf");
+
+            Phone.Run(() => _share.Show("Send", "Report", path, "report.pdf"));
 
             var (send, from) = Chooser("Send");
             Assert.Same(Android.App.Application.Context, from);
             Assert.True(Phone.Intents[0].Intent.Flags.HasFlag(ActivityFlags.NewTask));
-            Assert.Equal("file:///sdcard/Evrotro/report.pdf", send.GetParcelableExtra(Intent.ExtraStream).ToString());
+            Assert.Equal("content://com.bribevex.droid.fileprovider/external_files/Evrotro/report.pdf", send.GetParcelableExtra(Intent.ExtraStream).ToString());
+            Assert.True(send.Flags.HasFlag(ActivityFlags.GrantReadUriPermission));
             Assert.Equal("Report", send.GetStringExtra(Intent.ExtraSubject));
             Assert.Equal("application/pdf", send.Type);
         }

@@ -82,11 +82,6 @@ namespace BribeVex.Droid
             try
             {
                 recorder.Stop();
-                // The order is Stop, then Reset, then Release. A released recorder cannot be
-                // reused, so the field is cleared.
-                recorder.Reset();
-                recorder.Release();
-                recorder = null;
             }
             catch (Exception ex)
             {
@@ -95,6 +90,14 @@ namespace BribeVex.Droid
 
                 // A null path signals that the recorded file is not usable.
                 _path = null;
+            }
+            finally
+            {
+                // The order is Stop, then Reset, then Release, whether or not Stop failed. A
+                // released recorder cannot be reused, so the field is cleared.
+                recorder.Reset();
+                recorder.Release();
+                recorder = null;
             }
 
             return _path;
@@ -127,7 +130,11 @@ namespace BribeVex.Droid
             {
                 _mediaPlayer.Start();
             };
+            // Each player is released once it has played to the end.
+            _mediaPlayer.Completion += (s, e) => ((MediaPlayer)s).Release();
             await _mediaPlayer.SetDataSourceAsync(afd.FileDescriptor, afd.StartOffset, afd.Length);
+            // The player keeps its own copy of the descriptor, so it is closed here.
+            afd.Close();
             _mediaPlayer.Prepare();
         }
     }
@@ -465,6 +472,11 @@ namespace BribeVex.Droid
         {
             base.OnElementChanged(e);
 
+            if (e.OldElement != null)
+            {
+                ((BaseTabbedPage)e.OldElement).UpdateIcons -= Handle_UpdateIcons;
+            }
+
             if (Element != null)
             {
                 ((BaseTabbedPage)Element).UpdateIcons += Handle_UpdateIcons;
@@ -496,6 +508,16 @@ namespace BribeVex.Droid
                     PagerLayout = (ViewPager)child;
                 }
             }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && Element != null)
+            {
+                ((BaseTabbedPage)Element).UpdateIcons -= Handle_UpdateIcons;
+            }
+
+            base.Dispose(disposing);
         }
 
         protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
@@ -801,7 +823,7 @@ namespace BribeVex.Droid
 
             if (e.PropertyName == Label.TextProperty.PropertyName)
             {
-                Control?.SetText(Html.FromHtml(label.Text ?? string.Empty), Android.Widget.TextView.BufferType.Spannable);
+                Control?.SetText(Html.FromHtml(label.Text ?? string.Empty, FromHtmlOptions.ModeCompact), Android.Widget.TextView.BufferType.Spannable);
             }
 
         }
