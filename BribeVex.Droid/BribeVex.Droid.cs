@@ -83,11 +83,8 @@ namespace BribeVex.Droid
             {
                 recorder.Stop();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var err = ex?.Message;
-                var trace = ex?.StackTrace;
-
                 // A null path signals that the recorded file is not usable.
                 _path = null;
             }
@@ -482,7 +479,6 @@ namespace BribeVex.Droid
                 ((BaseTabbedPage)Element).UpdateIcons += Handle_UpdateIcons;
             }
 
-            var oldTabbedPage = e.OldElement;
             if (e.NewElement != null)
             {
                 CurrentTabbedPage = (BaseTabbedPage)e.NewElement;
@@ -540,11 +536,11 @@ namespace BribeVex.Droid
                 return;
             }
 
-            for (int i = 0; i < ((MultiPage<Page>)Element).Children.Count; i++)
+            for (int i = 0; i < Element.Children.Count; i++)
             {
                 // The icon's File path is used as the string. A null or empty icon leaves that tab
                 // as it is.
-                var tabIcon = (FileImageSource)((MultiPage<Page>)Element).Children[i].Icon;
+                var tabIcon = Element.Children[i].Icon;
                 if (!string.IsNullOrEmpty(tabIcon))
                 {
                     var tabToUpdate = tabLayout.GetTabAt(i);
@@ -702,7 +698,7 @@ namespace BribeVex.Droid
         /// <summary>
         /// Flag to initialize
         /// </summary>
-        private bool _inititialized;
+        private bool _initialized;
 
         public PlaceHolderEditorRenderer(Context context) : base(context)
         {
@@ -725,7 +721,7 @@ namespace BribeVex.Droid
         {
             base.OnElementChanged(e);
 
-            if (Control != null && !_inititialized)
+            if (Control != null && !_initialized)
             {
                 // The handler is added once per renderer; the flag stops handlers piling up across
                 // element changes.
@@ -741,13 +737,13 @@ namespace BribeVex.Droid
 
                             Device.BeginInvokeOnMainThread(() =>
                             {
-                                ((InputMethodManager)Android.App.Application.Context.GetSystemService("input_method")).ShowSoftInput(Control, ShowFlags.Forced);
+                                ((InputMethodManager)Android.App.Application.Context.GetSystemService(Context.InputMethodService)).ShowSoftInput(Control, ShowFlags.Forced);
                             });
                         });
                     }
                 };
 
-                _inititialized = true;
+                _initialized = true;
             }
 
             if (e.OldElement == null)
@@ -802,12 +798,12 @@ namespace BribeVex.Droid
         {
             base.OnElementChanged(e);
 
-            var trans = Element as RichContentLabel;
-            if (trans == null)
+            var label = Element as RichContentLabel;
+            if (label == null)
                 return;
 
             // Compact mode separates block elements with single line breaks.
-            var text = Html.FromHtml((trans!.Text ?? string.Empty).ToString(), FromHtmlOptions.ModeCompact);
+            var text = Html.FromHtml(label.Text ?? string.Empty, FromHtmlOptions.ModeCompact);
             Control.SetText(text, Android.Widget.TextView.BufferType.Spannable);
         }
 
@@ -937,11 +933,11 @@ namespace BribeVex.Droid
             {
                 // Uses the 56 dp toolbar height. At density 2.75 that is 154 px, and with a 66 px
                 // status bar the toolbar height becomes 220.
-                int navheighPX = (int)TypedValue.ApplyDimension(ComplexUnitType.Dip, 56, Resources.DisplayMetrics);
-                (Element as BaseNavigationPage).NavigationBarHeight = navheighPX;
-                (Element as BaseNavigationPage).ApplySizes();
+                int navBarHeightPx = (int)TypedValue.ApplyDimension(ComplexUnitType.Dip, 56, Resources.DisplayMetrics);
+                xfPage.NavigationBarHeight = navBarHeightPx;
+                xfPage.ApplySizes();
 
-                lpg.Height = navheighPX + statusBar;
+                lpg.Height = navBarHeightPx + statusBar;
                 toolbar.LayoutParameters = lpg;
             }
 

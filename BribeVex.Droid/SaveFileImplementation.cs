@@ -25,7 +25,6 @@ namespace BribeVex.Droid
     {
         public string Save(MemoryStream stream, string fileNameToSave)
         {
-            string name = fileNameToSave;
             // The folder lies under external storage whether or not that storage is emulated.
             String root = Android.OS.Environment.ExternalStorageDirectory.ToString();
 
@@ -33,7 +32,7 @@ namespace BribeVex.Droid
             // Mkdir returns false and changes nothing when the folder already exists, so repeated
             // saves reuse it.
             myDir.Mkdir();
-            Java.IO.File file = new Java.IO.File(myDir, name);
+            Java.IO.File file = new Java.IO.File(myDir, fileNameToSave);
             var finalPath = file.Path;
 
             // A file with the same name is deleted first, so a save always replaces the earlier
@@ -46,7 +45,6 @@ namespace BribeVex.Droid
             try
             {
                 fileOutput.Write(stream.ToArray());
-                var t = file.Path;
                 fileOutput.Flush();
             }
             finally
@@ -98,8 +96,7 @@ namespace BribeVex.Droid
                             System.IO.File.WriteAllBytes(
                                 System.IO.Path.Combine(storedPath,
                                     fileName), bytes);
-                            var str = "file://" + storedPath + "/" + fileName;
-                            localPath = str;
+                            localPath = "file://" + storedPath + "/" + fileName;
 
                             // tell the media scanner about the new file so that it is
                             // immediately available to the user.

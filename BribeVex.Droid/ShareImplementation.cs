@@ -80,20 +80,20 @@ namespace BribeVex.Droid
         /// </summary>
         public async Task ShareAsync(string shareTitle, string url, ImageSource image, string message)
         {
-            await shareImageAsyc(shareTitle, message, image, url);
+            await shareImageAsync(shareTitle, message, image, url);
         }
 
         public async Task ShareAsync(string shareTitle, ImageSource image, string message)
         {
-            await shareImageAsyc(shareTitle, message, image);
+            await shareImageAsync(shareTitle, message, image);
         }
 
         public async Task ShareAsync(string shareTitle, string message)
         {
-            await shareImageAsyc(shareTitle, message);
+            await shareImageAsync(shareTitle, message);
         }
 
-        private async Task shareImageAsyc(string shareTitle,
+        private async Task shareImageAsync(string shareTitle,
             string message = null,
             ImageSource image = null,
             string url = null)
@@ -122,10 +122,10 @@ namespace BribeVex.Droid
                     // started.
                     var bitmap = await imageLoader.LoadImageAsync(image, this).ConfigureAwait(true);
 
-                    var sdCardPathh = Android.OS.Environment.GetExternalStoragePublicDirectory(
+                    var sdCardPath = Android.OS.Environment.GetExternalStoragePublicDirectory(
                         Android.OS.Environment.DirectoryDownloads + Java.IO.File.Separator + $"edu{DateTime.Now.Ticks.ToString()}.png");
-                    sdCardPathh.SetReadable(true);
-                    using (var stream = new FileStream(sdCardPathh.AbsolutePath, FileMode.Create))
+                    sdCardPath.SetReadable(true);
+                    using (var stream = new FileStream(sdCardPath.AbsolutePath, FileMode.Create))
                     {
                         bitmap.Compress(Bitmap.CompressFormat.Png, 100, stream);
                     }
@@ -138,7 +138,7 @@ namespace BribeVex.Droid
                     // authority must match the one the FileProvider is registered under, here the
                     // package name plus ".fileprovider".
                     intent.PutExtra(Intent.ExtraStream, FileProvider.GetUriForFile(CrossCurrentActivity.Current.Activity.ApplicationContext, CrossCurrentActivity.Current.Activity.ApplicationContext.PackageName + ".fileprovider", 
-                        sdCardPathh));                    
+                        sdCardPath));                    
 
                 }
                 catch (Exception ex)

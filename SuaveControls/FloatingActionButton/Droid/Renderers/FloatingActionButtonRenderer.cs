@@ -44,7 +44,7 @@ namespace SuaveControls.FloatingActionButton.Droid.Renderers
             try
             {
                 // A button with no image, or an image with no file, keeps the default icon.
-                string imagepath = ((Button)Element).Image?.File;
+                string imagepath = Element.Image?.File;
                 if (imagepath != null)
                 {
                     fab.SetImageDrawable(ResourceManager.GetDrawable(Context, imagepath));
@@ -81,7 +81,7 @@ namespace SuaveControls.FloatingActionButton.Droid.Renderers
             {
                 try
                 {
-                    string imagepath = ((Button)Element).Image?.File;
+                    string imagepath = Element.Image?.File;
                     if (imagepath != null)
                     {
                         fab.SetImageDrawable(ResourceManager.GetDrawable(Context, imagepath));
